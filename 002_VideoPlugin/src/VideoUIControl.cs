@@ -23,7 +23,7 @@ namespace VideoPlugin
         public PictureBox BTN_Close;
         private DarkUI.Controls.DarkContextMenu darkContextMenu1;
         public PictureBox BTN_SwapControls;
-        public string DockLocation;
+        public string DockLocation = "BottomLeft";
         public PictureBox SwapDockLocation;
         public ConnectionSetting CurrentSetting;
         private Thread _passwordThread;
@@ -51,6 +51,7 @@ namespace VideoPlugin
             else
             {
                 CurrentSetting.Host = "rtp://";
+                CurrentSetting.Port = "3000";
                 SaveLastConnectionSettings();
             }
         }
