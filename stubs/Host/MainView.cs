@@ -57,7 +57,7 @@ namespace gdGCS
             Controls.Add(_dockMap);
             var menu = new MenuStrip();
             var view = new ToolStripMenuItem("View");
-            view.DropDownItems.Add("Day/Dark mode", null, delegate { SwitchColorMode(); });
+            view.DropDownItems.Add("Day or dark mode", null, delegate { SwitchColorMode(); });
             menu.Items.Add(view);
             Controls.Add(menu);
             MainMenuStrip = menu;
@@ -115,7 +115,7 @@ namespace gdGCS
         [STAThread]
         static void Main(string[] args)
         {
-            Application.Run(new MainView(Assembly.LoadFrom(args.Length > 0 ? args[0] : "VideoPlugin.dll")));
+            Application.Run(new MainView(Assembly.LoadFrom(args.Length > 0 ? args[0] : AppDomain.CurrentDomain.BaseDirectory + "VideoPlugin.dll")));
         }
     }
 }
