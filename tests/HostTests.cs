@@ -153,7 +153,7 @@ namespace VideoPlugin.Tests
             Assert.Contains("VidePluginDockLocation=TopLeft", saved);
             Assert.True(overlay.Visible);
             Assert.True(overlay.isMaximized);
-            Assert.Equal("TopLeft", overlay.DockLocation);
+            Assert.Equal(new System.Drawing.Point(50, 100), overlay.Location);
 
             Click(overlay.BTN_Close);
             RestartHost();

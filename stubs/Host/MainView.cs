@@ -70,6 +70,8 @@ namespace gdGCS
                 AddMenuItem(menu.Items, plugin.MenuPath.Split('/'), 0, plugin);
             }
             Load += delegate { foreach (var plugin in plugins) Call(plugin.RunOnStart); };
+            // Like the host, it lays out its map once more after the plug-ins start: it fills the screen.
+            Shown += delegate { Bounds = Screen.PrimaryScreen.WorkingArea; };
             FormClosed += delegate { foreach (var plugin in plugins) Call(plugin.RunOnClose); };
         }
 
@@ -116,6 +118,9 @@ namespace gdGCS
         static void Main(string[] args)
         {
             Application.Run(new MainView(Assembly.LoadFrom(args.Length > 0 ? args[0] : AppDomain.CurrentDomain.BaseDirectory + "VideoPlugin.dll")));
+            // Under Mono, GStreamer's native threads that ran a managed callback keep the process
+            // alive and hang Environment.Exit: the settings are saved, so end it at once.
+            System.Diagnostics.Process.GetCurrentProcess().Kill();
         }
     }
 }
