@@ -52,7 +52,6 @@ namespace gdGCS
             instance = this;
             MavConnection = new MAVConnection();
             Text = "Ground control (host stand-in)";
-            ClientSize = new Size(1000, 700);
             _dockMap = new DockMap { Dock = DockStyle.Fill };
             Controls.Add(_dockMap);
             var menu = new MenuStrip();
@@ -70,8 +69,9 @@ namespace gdGCS
                 AddMenuItem(menu.Items, plugin.MenuPath.Split('/'), 0, plugin);
             }
             Load += delegate { foreach (var plugin in plugins) Call(plugin.RunOnStart); };
-            // Like the host, it lays out its map once more after the plug-ins start: it fills the screen.
-            Shown += delegate { Bounds = Screen.PrimaryScreen.WorkingArea; };
+            // Like the host, it lays out its map once more after the plug-ins start: it takes its
+            // full size once shown. (Moving the window as well would keep clicks from the video.)
+            Shown += delegate { ClientSize = new Size(1000, 720); };
             FormClosed += delegate { foreach (var plugin in plugins) Call(plugin.RunOnClose); };
         }
 
