@@ -195,16 +195,10 @@ namespace Gst
         IntPtr[] userDataAndReserved;
 
         /// <summary>
-        /// The mapped bytes; setting copies as many of the given bytes as the mapping holds.
+        /// Copies as many of the given bytes into the mapping as it holds.
         /// </summary>
         public byte[] Data
         {
-            get
-            {
-                var bytes = new byte[(int)size];
-                Marshal.Copy(data, bytes, 0, bytes.Length);
-                return bytes;
-            }
             set
             {
                 Marshal.Copy(value, 0, data, Math.Min(value.Length, (int)size));
