@@ -76,6 +76,11 @@ namespace VideoPlugin.Tests
             Assert.Equal(new[] { "packet 10", "packet 11" }, received);
             Assert.Equal(0, link.outOfOrder);
             Assert.Equal(1, link.packetsLost);
+
+            // A late packet leaves the expectation ahead; a duplicate one was never lost.
+            Receive(link, null, 20, 21, 23, 24, 22, 25, 24);
+            Assert.Equal(2, link.outOfOrder);
+            Assert.Equal(0, link.packetsLost);
         }
 
         [Fact]

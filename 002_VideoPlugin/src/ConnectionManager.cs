@@ -77,18 +77,19 @@ namespace VideoPlugin
                             if (reader.Name.Equals("ip"))
                             {
                                 // Step from the start tag onto its text node so Value holds the
-                                // element's content.
-                                reader.Read();
+                                // element's content. An empty element has no text node, and its
+                                // start tag's Value is empty.
+                                if (!reader.IsEmptyElement) reader.Read();
                                 profile.Host = reader.Value;
                             }
                             else if (reader.Name.Equals("port"))
                             {
-                                reader.Read();
+                                if (!reader.IsEmptyElement) reader.Read();
                                 profile.Port = reader.Value;
                             }
                             else if (reader.Name.Equals("aes_key"))
                             {
-                                reader.Read();
+                                if (!reader.IsEmptyElement) reader.Read();
                                 profile.AESKey = reader.Value;
                             }
                             else if(reader.Name.Equals("use_aes_key"))

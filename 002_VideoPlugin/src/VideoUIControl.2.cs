@@ -30,9 +30,11 @@ namespace VideoPlugin
         /// </summary>
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
             this.videoUIStatusBar = new System.Windows.Forms.Panel();
             this.ContentContainer = new System.Windows.Forms.Panel();
             this.darkContextMenu1 = new DarkUI.Controls.DarkContextMenu();
+            this.components.Add(this.darkContextMenu1);
             this.SwapDockLocation = new System.Windows.Forms.PictureBox();
             this.BTN_SwapControls = new System.Windows.Forms.PictureBox();
             this.BTN_Close = new System.Windows.Forms.PictureBox();

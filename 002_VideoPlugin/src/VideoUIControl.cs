@@ -176,18 +176,15 @@ namespace VideoPlugin
         private void HandleButtonConnectEvent(object sender, EventArgs e)
         {
             // A connect click first stops any running stream, then starts again below with the
-            // current settings.
+            // current settings, or opens the settings when the host or port is empty.
             if (videoControl != null)
             {
                 doDisconnect();
             }
-            else
+            if (string.IsNullOrWhiteSpace(CurrentSetting.Host) || string.IsNullOrWhiteSpace(CurrentSetting.Port))
             {
-                if (string.IsNullOrWhiteSpace(CurrentSetting.Host) || string.IsNullOrWhiteSpace(CurrentSetting.Port))
-                {
-                    HandleButtonSettingsClick(sender, e);
-                    return;
-                }
+                HandleButtonSettingsClick(sender, e);
+                return;
             }
             // Stream start failures are swallowed, and the icons are refreshed either way.
             try

@@ -21,6 +21,8 @@ namespace VideoPlugin.VideoStream
         public byte[] dataBuffer = new byte[4096];
       
         List<VideoPacket> VideoBuffer;
+        // Ids counted in packetsLost that have not arrived since.
+        HashSet<int> missingPackets;
         const int BUFFER_SIZE = 5;
 
         /// <summary>
@@ -42,6 +44,7 @@ namespace VideoPlugin.VideoStream
         public void ClientConnect(string hostname, string port = "3000")
         {
             VideoBuffer = new List<VideoPacket>();
+            missingPackets = new HashSet<int>();
             packetsLost = 0;
             outOfOrder = 0;
             packetCount = 0;
@@ -134,23 +137,24 @@ namespace VideoPlugin.VideoStream
 
             packetCount += 1;
             // Example: expected 10, received 13 adds 3 to packetsLost and expects 14 next; a later
-            // 11 counts as out of order, takes 1 off packetsLost and resets the expectation to 12.
+            // 11 counts as out of order, takes 1 off packetsLost and leaves the expectation at 14.
+            // A second 11 counts as out of order again but takes nothing off packetsLost.
             if (payload != _expectedPacketCount)
             {
                 if (payload < _expectedPacketCount)
                 {
                     outOfOrder += 1;
                     // Do not count received out-of-order packets as lost ones
-                    packetsLost -= 1;
+                    if (missingPackets.Remove(payload)) packetsLost -= 1;
                     duplicatePacket = false;
                 }
                 else
                 {
                     packetsLost += payload - _expectedPacketCount;
+                    for (int id = _expectedPacketCount; id < payload; id++) missingPackets.Add(id);
                 }
-                _expectedPacketCount = payload;
             }
-            _expectedPacketCount += 1;
+            _expectedPacketCount = Math.Max(_expectedPacketCount, payload + 1);
             return duplicatePacket;
         }
 
