@@ -25,7 +25,7 @@ namespace VideoPlugin.VideoStream
         int width = 1280;
         int height = 720;
 
-        public GstDecoder(string gstPipeline, IntPtr renderSurfaceHandler)
+        public GstDecoder(string gstPipeline, IntPtr renderSurfaceHandle)
         {
             try
             {
@@ -39,7 +39,7 @@ namespace VideoPlugin.VideoStream
                 return;
             }
            
-            WindowHandle = renderSurfaceHandler;
+            WindowHandle = renderSurfaceHandle;
 
             try
             {

@@ -68,7 +68,7 @@ namespace VideoPlugin.VideoStream
             }
             // -1 marks that no packet has arrived yet, so the first received id becomes the
             // expected sequence start.
-            _expectedPacketCount = -1;
+            _expectedPacketId = -1;
         }
 
         public void ClientDisconnect()
@@ -110,7 +110,7 @@ namespace VideoPlugin.VideoStream
         {
             // The return value is true except when the packet id is lower than expected;
             // ReceiveData ignores it.
-            bool duplicatePacket = true;
+            bool inOrder = true;
             int payload;
             // Grab all 4 bytes of the DWORD of the debug payload
             byte[] payloadBytes = new byte[4];
@@ -124,7 +124,7 @@ namespace VideoPlugin.VideoStream
             // Interprete the first four bytes of the debug payload as a signed integer.
             payload = BitConverter.ToInt32(payloadBytes, 0);
             // The first packet seeds the sequence so no loss is counted for it.
-            if (_expectedPacketCount < 0) _expectedPacketCount = payload;
+            if (_expectedPacketId < 0) _expectedPacketId = payload;
 
             //store data in packet buffer
             VideoBuffer.Add(new VideoPacket
@@ -139,26 +139,26 @@ namespace VideoPlugin.VideoStream
             // Example: expected 10, received 13 adds 3 to packetsLost and expects 14 next; a later
             // 11 counts as out of order, takes 1 off packetsLost and leaves the expectation at 14.
             // A second 11 counts as out of order again but takes nothing off packetsLost.
-            if (payload != _expectedPacketCount)
+            if (payload != _expectedPacketId)
             {
-                if (payload < _expectedPacketCount)
+                if (payload < _expectedPacketId)
                 {
                     outOfOrder += 1;
                     // Do not count received out-of-order packets as lost ones
                     if (missingPackets.Remove(payload)) packetsLost -= 1;
-                    duplicatePacket = false;
+                    inOrder = false;
                 }
                 else
                 {
-                    packetsLost += payload - _expectedPacketCount;
-                    for (int id = _expectedPacketCount; id < payload; id++) missingPackets.Add(id);
+                    packetsLost += payload - _expectedPacketId;
+                    for (int id = _expectedPacketId; id < payload; id++) missingPackets.Add(id);
                 }
             }
-            _expectedPacketCount = Math.Max(_expectedPacketCount, payload + 1);
-            return duplicatePacket;
+            _expectedPacketId = Math.Max(_expectedPacketId, payload + 1);
+            return inOrder;
         }
 
-        int _expectedPacketCount = -1;
+        int _expectedPacketId = -1;
         /// <returns>recived buffer length, or -1.. or 0.. if error</returns>
         public int ReceiveData()
         {
