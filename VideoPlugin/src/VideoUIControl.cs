@@ -295,7 +295,7 @@ namespace VideoPlugin
             {
                 // X and Y are relative to videoControl, the same space SendTrackAction measures
                 // in.
-                SendTrackAction((e as System.Windows.Forms.MouseEventArgs).X, (e as System.Windows.Forms.MouseEventArgs).Y);
+                SendTrackAction((e as MouseEventArgs).X, (e as MouseEventArgs).Y);
             };
         }
 
@@ -306,8 +306,8 @@ namespace VideoPlugin
             // The frame is letterboxed inside the control. Example: a 1280×720 frame in a 594×357
             // control gives XScale 0.936 and YScale 1.068. NewWidth 634.7 makes WidthMin -20,
             // clamped to 0. NewHeight 334.1 makes HeightMin 11 and HeightMax 346.
-            float VideoAspectRatio = (float)videoControl.FrameWidth / (float)videoControl.FrameHeight;
-            float PictureboxAspectRatio = (float)videoControl.Width / (float)videoControl.Height;
+            float VideoAspectRatio = (float)videoControl.FrameWidth / videoControl.FrameHeight;
+            float PictureboxAspectRatio = (float)videoControl.Width / videoControl.Height;
 
             float XScaleFactor = PictureboxAspectRatio / VideoAspectRatio;
             float YScaleFactor = VideoAspectRatio / PictureboxAspectRatio;

@@ -94,7 +94,7 @@ namespace VideoPlugin.VideoStream
             {
                 // The Gst.Buffer is disposed after the push; the bytes are mapped, assigned and
                 // unmapped before the push so the buffer carries dataBuffer.
-                using (var buffer = new global::Gst.Buffer(dataBuffer))
+                using (var buffer = new Gst.Buffer(dataBuffer))
                 {
                     buffer.Map(out MapInfo info, MapFlags.Write);
                     info.Data = dataBuffer;
